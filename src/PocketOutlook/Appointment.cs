@@ -516,4 +516,119 @@ namespace InTheHand.PocketOutlook
             }
         }
 	}
+	/// <summary>
+	/// Represents an Appointment in the Outlook Calendar folder.
+	/// </summary>
+	public sealed class Appointment : OutlookItem
+	{
+		internal Appointment(OutlookApplication application, ref IntPtr pIAppointment)
+			:base (application, ref pIAppointment)
+		{
+		}
+
+		/// <summary>
+		/// Returns the RecurrencePattern for the Appointment.
+		/// </summary>
+		public RecurrencePattern RecurrencePattern
+		{
+			get
+			{
+				IntPtr rRecurrencePattern = (IntPtr) PropertyGet(32, VarEnum.VT_UNKNOWN);
+				return new RecurrencePattern(Application, this, ItemType.Appointment, rRecurrencePattern);
+			}
+		}
+
+		/// <summary>
+		/// Gets or sets keywords attached to the Appointment.
+		/// </summary>
+		public override string Categories
+		{
+			get
+			{
+				return (string)PropertyGet(48, VarEnum.VT_BSTR);
+			}
+			set
+			{
+				PropertySet(104, VarEnum.VT_BSTR, value);
+			}
+		}
+		/// <summary>
+		/// The main body text of the Appointment.
+		/// </summary>
+		public override string Body
+		{
+			get
+			{
+				return (string)PropertyGet(92, VarEnum.VT_BSTR);
+			}
+			set
+			{
+				PropertySet(148, VarEnum.VT_BSTR, value);
+			}
+		}
+		/// <summary>
+		/// Gets or sets a blob of bytes containing handwriting (<i>Ink</i>) to use in the body of the Appointment.
+		/// </summary>
+		public override byte[] BodyInk
+		{
+			get
+			{
+				// The store fills the 8-byte buffer, whose address goes out as a 32-bit integer.
+				IntPtr ppData = ComMarshal.AllocHGlobal(8);
+				PropertySet(188, VarEnum.VT_I4, ppData.ToInt32());
+				CeBlob ceBlob = CeBlob.FromHLocal(ppData);
+				ComMarshal.FreeHGlobal(ppData);
+				byte[] result = ceBlob.Data;
+				ceBlob.Dispose();
+				return result;
+			}
+			set
+			{
+				CeBlob ceBlob = new CeBlob(value);
+				IntPtr pBytes = ceBlob.ToHLocal();
+				PropertySet(192, VarEnum.VT_UNKNOWN, pBytes);
+				ceBlob.Dispose();
+				ComMarshal.FreeHGlobal(pBytes);
+			}
+		}
+		/// <summary>
+		/// Gets the object identifier for the Appointment.
+		/// </summary>
+		public override int Oid
+		{
+			get
+			{
+				return (int) PropertyGet(184, VarEnum.VT_I4);
+			}
+		}
+		/// <summary>
+		/// Saves the Appointment to the Outlook Calendar folder.
+		/// </summary>
+		public override void Save()
+		{
+			ComMarshal.ThrowExceptionForHR(Invoke(152));
+		}
+		/// <summary>
+		/// Deletes the Appointment from its parent folder.
+		/// </summary>
+		public override void Delete()
+		{
+			ComMarshal.ThrowExceptionForHR(Invoke(160));
+		}
+		/// <summary>
+		/// Returns a copy of the Appointment.
+		/// </summary>
+		public override OutlookItem Copy()
+		{
+			IntPtr rpIAppointment = (IntPtr) PropertyGet(168, VarEnum.VT_UNKNOWN);
+			return new Appointment(Application, ref rpIAppointment);
+		}
+		/// <summary>
+		/// Displays the Appointment to the user by bringing it to the foreground.
+		/// </summary>
+		public override void Display()
+		{
+			ComMarshal.ThrowExceptionForHR(Invoke(172));
+		}
+	}
 }
