@@ -275,9 +275,9 @@ namespace InTheHand.PocketOutlook
 			get
 			{
 				// An 8-byte buffer is allocated for the store to fill. Its address goes out as a
-				// 32-bit integer through a put call with ID 176.
+				// 32-bit integer through the get call with ID 172.
 				IntPtr ppData = ComMarshal.AllocHGlobal(8);
-				PropertySet(176, VarEnum.VT_I4, ppData.ToInt32());
+				PropertySet(172, VarEnum.VT_I4, ppData.ToInt32());
 				CeBlob ceBlob = CeBlob.FromHLocal(ppData);
 				ComMarshal.FreeHGlobal(ppData);
 				// The data is taken from the blob before the blob is disposed, and the buffer is
@@ -293,7 +293,7 @@ namespace InTheHand.PocketOutlook
                 // after, so the store must have taken its copy by the time PropertySet returns.
                 CeBlob ceBlob = new CeBlob(value);
 				IntPtr pBytes = ceBlob.ToHLocal();
-				PropertySet(172, VarEnum.VT_UNKNOWN, pBytes);
+				PropertySet(176, VarEnum.VT_UNKNOWN, pBytes);
                 ceBlob.Dispose();
 				ComMarshal.FreeHGlobal(pBytes);
 			}
