@@ -579,6 +579,8 @@ namespace InTheHand.PocketOutlook
 				CeBlob ceBlob = CeBlob.FromHLocal(ppData);
 				ComMarshal.FreeHGlobal(ppData);
 				byte[] result = ceBlob.Data;
+				// The store's copy is the caller's to free.
+				ComMarshal.FreeHGlobal(ceBlob.lpByte);
 				ceBlob.Dispose();
 				return result;
 			}

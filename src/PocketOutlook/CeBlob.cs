@@ -8,6 +8,7 @@ namespace InTheHand.PocketOutlook
     {
         public Int32 dwCount;
         public IntPtr lpByte;
+        private bool ownsData;
 
         public CeBlob()
         {
@@ -45,7 +46,7 @@ namespace InTheHand.PocketOutlook
         }
 
         /// <summary>
-        /// The returned CeBlob frees lpByte when disposed or finalized.
+        /// The returned CeBlob does not own lpByte and never frees it; whoever made the data frees it.
         /// </summary>
         public static implicit operator CeBlob(IntPtr p)
         {
@@ -56,6 +57,7 @@ namespace InTheHand.PocketOutlook
         {
             this.dwCount = byteArray.Length;
             this.lpByte = ComMarshal.AllocHGlobal(this.dwCount);
+            this.ownsData = true;
             for (int i = 0; i < this.dwCount; i++)
             {
                 Marshal.WriteByte(this.lpByte, i, byteArray[i]);
@@ -77,7 +79,7 @@ namespace InTheHand.PocketOutlook
 
         public void Dispose()
         {
-            if(this.lpByte != IntPtr.Zero)
+            if(this.ownsData && this.lpByte != IntPtr.Zero)
             {
                 ComMarshal.FreeHGlobal(this.lpByte);
                 this.lpByte = IntPtr.Zero;

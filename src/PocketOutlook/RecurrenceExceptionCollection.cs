@@ -100,7 +100,7 @@ namespace  InTheHand.PocketOutlook
 		void IList.Remove(object value) { }
 		bool IList.Contains(object value) { return false; }
 		void IList.Clear() { }
-		int IList.IndexOf(object value) { return 0; }
+		int IList.IndexOf(object value) { return -1; }
 		int IList.Add(object value) { return 0; }
 		bool IList.IsFixedSize
 		{
@@ -123,7 +123,7 @@ namespace  InTheHand.PocketOutlook
 		}
 		object ICollection.SyncRoot
 		{
-			get { return null; }
+			get { return this; }
 		}
 		#endregion
 

@@ -280,9 +280,10 @@ namespace InTheHand.PocketOutlook
 				PropertySet(172, VarEnum.VT_I4, ppData.ToInt32());
 				CeBlob ceBlob = CeBlob.FromHLocal(ppData);
 				ComMarshal.FreeHGlobal(ppData);
-				// The data is taken from the blob before the blob is disposed, and the buffer is
-				// already freed by then.
+				// The data is taken from the blob, then the store's copy, which the caller owns, is
+				// freed; the buffer is already freed by then.
 				byte[] result = ceBlob.Data;
+				ComMarshal.FreeHGlobal(ceBlob.lpByte);
 				ceBlob.Dispose();
 				return result;
 

@@ -69,7 +69,7 @@ namespace InTheHand.WindowsCE
 		public void Remove(object value) { }
 		public bool Contains(object value) { return false; }
 		public void Clear() { }
-		public int IndexOf(object value) { return 0; }
+		public int IndexOf(object value) { return -1; }
 		public int Add(object value) { return 0; }
 		/// <summary>
 		/// The size is fixed at construction. The mutating members above are no-ops that return
@@ -94,7 +94,7 @@ namespace InTheHand.WindowsCE
 		public void CopyTo(Array array, int index) { }
 		public object SyncRoot
 		{
-			get { return null; }
+			get { return this; }
 		}
 
 		#endregion
